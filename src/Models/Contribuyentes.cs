@@ -1,0 +1,11 @@
+using System.Web;
+
+namespace PlataformaOnline.Models
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class Contribuyentes
+    {
+    }
+}
