@@ -1,0 +1,6 @@
+namespace PlataformaOnline.Interfaces
+{
+    public interface IHomeRepository
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PlataformaOnline.ModelsVisa
+{
+    public class SesionTokenResponse
+    {
+        public string sessionKey { get; set; }
+    }
+}
