@@ -77,8 +77,7 @@ iniciar()
     detener
     dotnet "$RUN/SqlServer/SqlServer.dll" --port 1433 > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
-    dotnet "$RUN/Pasarela/Pasarela.dll" --urls https://localhost:8443 --cert "$RUN/pasarela.crt" --key "$RUN/pasarela.key" \
-        --user integracion@plataforma.local --password Pasarela2026 > "$RUN/pasarela.log" 2>&1 &
+    dotnet "$RUN/Pasarela/Pasarela.dll" --port 8443 --cert "$RUN/pasarela.crt" --key "$RUN/pasarela.key" > "$RUN/pasarela.log" 2>&1 &
     echo $! > "$RUN/pasarela.pid"
     fastcgi-mono-server4 /applications=/:"$RAIZ/src" /socket=tcp:127.0.0.1:9000 /printlog=false > "$RUN/fastcgi.log" 2>&1 &
     echo $! > "$RUN/fastcgi.pid"
