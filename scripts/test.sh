@@ -2,10 +2,12 @@
 # Builds and starts the site with MariaDB and the stand-ins, loads the tests' rows, runs
 # tests/PlataformaOnline.Tests under mono, stops what it started; exits non-zero on any failure.
 source "$(dirname "$0")/comun.sh"
+# Built before the site starts: the build writes src/bin, which would restart a running site.
+instalar
+dotnet build "$RAIZ/tests/PlataformaOnline.Tests" -nologo -v q
 iniciar
 trap detener EXIT
 mysql < "$RAIZ/tests/PlataformaOnline.Tests/Datos.sql"
-dotnet build "$RAIZ/tests/PlataformaOnline.Tests" -nologo -v q
 paquetes=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 # Sign-in is refused from 23:41 to 23:59, and most tests sign in first.
 while [ "$(date +%H%M)" -ge 2340 ]; do sleep 20; done
