@@ -3,6 +3,8 @@
 set -euo pipefail
 RAIZ=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 RUN=$RAIZ/.run
+CERT=/usr/local/share/ca-certificates/plataforma-pasarela.crt
+LLAVE=/etc/ssl/private/plataforma-pasarela.key
 export MONO_IOMAP=all
 PAQUETES="mono-runtime mono-fastcgi-server4 nginx-light mariadb-server mariadb-client
     libmono-system-web-mvc3.0-cil libmono-system-web-razor2.0-cil libmono-system-web-webpages2.0-cil
@@ -57,13 +59,15 @@ SQL
 
 certificado()
 {
-    if [ ! -f "$RUN/pasarela.crt" ]; then
-        openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj /CN=localhost \
-            -addext subjectAltName=DNS:localhost -keyout "$RUN/pasarela.key" -out "$RUN/pasarela.crt" 2>/dev/null
-    fi
-    if ! cmp -s "$RUN/pasarela.crt" /usr/local/share/ca-certificates/plataforma-pasarela.crt; then
-        cp "$RUN/pasarela.crt" /usr/local/share/ca-certificates/plataforma-pasarela.crt
+    # One certificate per machine, made once and trusted system-wide: Mono's store holds one
+    # certificate per subject, and a new one made for each checkout was not trusted.
+    if [ ! -f "$CERT" ] || [ ! -f "$LLAVE" ]; then
+        openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=localhost \
+            -addext subjectAltName=DNS:localhost -keyout "$LLAVE" -out "$CERT" 2>/dev/null
         update-ca-certificates >/dev/null 2>&1
+        # cert-sync drops the file of an older certificate of the same subject after adding the
+        # new one; a second pass puts the new one back into Mono's store.
+        cert-sync /etc/ssl/certs/ca-certificates.crt >/dev/null 2>&1
     fi
 }
 
@@ -77,7 +81,7 @@ iniciar()
     detener
     dotnet "$RUN/SqlServer/SqlServer.dll" --port 1433 > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
-    dotnet "$RUN/Pasarela/Pasarela.dll" --port 8443 --cert "$RUN/pasarela.crt" --key "$RUN/pasarela.key" > "$RUN/pasarela.log" 2>&1 &
+    dotnet "$RUN/Pasarela/Pasarela.dll" --port 8443 --cert "$CERT" --key "$LLAVE" > "$RUN/pasarela.log" 2>&1 &
     echo $! > "$RUN/pasarela.pid"
     fastcgi-mono-server4 /applications=/:"$RAIZ/src" /socket=tcp:127.0.0.1:9000 /printlog=false > "$RUN/fastcgi.log" 2>&1 &
     echo $! > "$RUN/fastcgi.pid"

@@ -10,14 +10,19 @@ namespace PlataformaOnline.Helpers
     {
         /// <summary>
         /// Without a signed-in user the browser is sent to the sign-in page and the request ends
-        /// here, so no action of the calling controller runs.
+        /// here, so no action of the calling controller runs. The redirect is flushed, and nothing
+        /// after it sent, before the request ends: under Mono, MVC can wrap the end of the request,
+        /// raised in a controller's constructor, into an error page that would replace it.
         /// </summary>
         public void ValidarSesion()
         {
             HttpContext context = HttpContext.Current;
             if (context.Session["Usuario"] == null)
             {
-                context.Response.Redirect("~/Home/Login", true);
+                context.Response.Redirect("~/Home/Login", false);
+                context.Response.Flush();
+                context.Response.SuppressContent = true;
+                context.Response.End();
             }
         }
 
