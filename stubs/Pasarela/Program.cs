@@ -1,4 +1,4 @@
-// Stand-in for the VisaNet/Niubiz card payment gateway that PagosController calls. It is NOT the
+// Stand-in for the card payment gateway that PagosController calls. It is NOT the
 // real service: it charges nothing and, like a billing stand-in, answers every payment unpaid.
 // dotnet run -- --cert C.pem --key K.pem [--user U] [--password P] [--port 8443] (or PASARELA_CERT,
 // PASARELA_KEY, ... in the environment); user and password default to those in src/Web.config.
