@@ -1,10 +1,10 @@
 -- GESADM: document management, case files (expedientes) and their routing (MariaDB).
--- Load with: mysql < db/GESADM.sql (recreates every table and procedure, empty).
+-- Load with: mysql < db/GESADM.sql (makes each missing table, keeping the rows of those there; replaces every procedure).
 CREATE DATABASE IF NOT EXISTS GESADM;
 USE GESADM;
 
 -- A received document (case file) ...
-CREATE OR REPLACE TABLE DOCUMENTO (
+CREATE TABLE IF NOT EXISTS DOCUMENTO (
     ID_DOCUMENTO INT PRIMARY KEY,
     EXPEDIENTE VARCHAR(20) NOT NULL,
     ANIO INT NOT NULL,
@@ -17,7 +17,7 @@ CREATE OR REPLACE TABLE DOCUMENTO (
 );
 
 -- ... and its routing (hoja de ruta): each move from one office to another.
-CREATE OR REPLACE TABLE HOJA_RUTA (
+CREATE TABLE IF NOT EXISTS HOJA_RUTA (
     ID_DOCUMENTO INT NOT NULL,
     ID_CORRELATIVO INT NOT NULL,
     ID_DESDE INT NOT NULL,

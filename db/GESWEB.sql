@@ -1,9 +1,9 @@
 -- GESWEB: TUPA administrative procedures, their requirements and offices (MariaDB).
--- Load with: mysql < db/GESWEB.sql (recreates every table and procedure, empty).
+-- Load with: mysql < db/GESWEB.sql (makes each missing table, keeping the rows of those there; replaces every procedure).
 CREATE DATABASE IF NOT EXISTS GESWEB;
 USE GESWEB;
 
-CREATE OR REPLACE TABLE TUPA (
+CREATE TABLE IF NOT EXISTS TUPA (
     CODIGO_TUPA INT PRIMARY KEY,
     DESCRIPCION_TUPA VARCHAR(300) NOT NULL,
     OFICINA VARCHAR(150) NOT NULL,
@@ -12,7 +12,7 @@ CREATE OR REPLACE TABLE TUPA (
     FLAG_TUPA INT NOT NULL DEFAULT 1
 );
 
-CREATE OR REPLACE TABLE TUPA_REQUISITO (
+CREATE TABLE IF NOT EXISTS TUPA_REQUISITO (
     CODIGO_REQUISITO INT PRIMARY KEY,
     CODIGO_TUPA INT NOT NULL,
     DESCRIPCION_REQUISITO VARCHAR(300) NOT NULL,

@@ -107,6 +107,8 @@ namespace PlataformaOnline.Tests
             var hallado = navegador.Texto(navegador.Post("/Tramite/GetData", "expediente", "00123", "anio", "2024", "tipodoc", ""));
             Assert.Contains("MARIA LOPEZ", hallado);
             Assert.Contains("05/03/2024", hallado);
+            Assert.Contains("SUBGERENCIA DE FISCALIZACION", hallado);
+            Assert.DoesNotContain("01/01/0001", hallado);
 
             var vacio = navegador.Post("/Tramite/GetData", "expediente", "99999", "anio", "", "tipodoc", "");
             Assert.Equal(HttpStatusCode.OK, vacio.StatusCode);
