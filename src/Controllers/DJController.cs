@@ -27,8 +27,9 @@ namespace PlataformaOnline.Controllers
             // A missing session value converts to 0.
             int Usuario = Convert.ToInt32(Session["Usuario"]);
             ViewBag.DJ = obj.ObtenerHojaResu(Usuario);
-            // The view lists property rows for the first declaration's sheet only.
-            ViewBag.HR = obj.ObtenerPUHR(ViewBag.DJ[0].HORE_P_inCODHOJ);
+            // The view lists property rows for the first declaration's sheet only; with no
+            // declaration it lists none.
+            ViewBag.HR = ViewBag.DJ.Count > 0 ? obj.ObtenerPUHR(ViewBag.DJ[0].HORE_P_inCODHOJ) : new List<PredioUnico>();
             return View();
         }
 
@@ -40,7 +41,7 @@ namespace PlataformaOnline.Controllers
             List<HojaResu> dj = obj.ObtenerHojaResu(Usuario);
             // Only the sheet of the user's first declaration may be downloaded; other ids redirect
             // to Index.
-            if (dj[0].HORE_P_inCODHOJ == id)
+            if (dj.Count > 0 && dj[0].HORE_P_inCODHOJ == id)
             {
                 List<PredioUnico> pu = obj.ObtenerPUHR(id);
 

@@ -21,6 +21,7 @@ namespace PlataformaOnline.Controllers
         public double amountPay;
         public string credentials;
         public string purchasenumber;
+        private static long ultimoPurchaseNumber = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond % 1000000000000;
 
         private Helpers.Global _global = new Helpers.Global();
         private ConfiguracionVisa configuracionVisa = new ConfiguracionVisa();
@@ -122,10 +123,9 @@ namespace PlataformaOnline.Controllers
                     ViewBag.merchantName = configuracionVisa.merchantName;
                     ViewBag.formButtonColor = configuracionVisa.formButtonColor;
 
-                    var rand = new Random();
-                    // Random.Next excludes the upper bound, giving a four-digit number from 1000
-                    // to 9998; repeats across sessions are possible.
-                    purchasenumber = rand.Next(1000, 9999).ToString();
+                    // One number after another from the site's start time in milliseconds (twelve
+                    // digits at most), so each payment gets its own, also after a restart.
+                    purchasenumber = System.Threading.Interlocked.Increment(ref ultimoPurchaseNumber).ToString();
 
                     ViewBag.purchasenumber = purchasenumber;
                     // double.ToString uses the current culture, so the decimal separator passed to

@@ -51,6 +51,10 @@ namespace PlataformaOnline.Controllers
                 var _cajaRepository = new CajaRepository();
 
                 var detalle = _cajaRepository.ReporteCaja(idPago);
+                if (detalle.Any(s => s.CONTRI_N_CONSIS != flag))
+                {
+                    return HttpNotFound();
+                }
 
                 ViewBag.CodigoContribuyente = flag;
                 ViewBag.DatosDetalle = detalle;

@@ -75,7 +75,7 @@ namespace PlataformaOnline.Controllers
             List<HojaResu> dj = obj.ObtenerHojaResu(Usuario);
             // The PDF is served only when the requested id equals the sheet code of the user's
             // first declaration. Any other id redirects to the declaration page.
-            if (dj[0].HORE_P_inCODHOJ == id)
+            if (dj.Count > 0 && dj[0].HORE_P_inCODHOJ == id)
             {
                 List<PredioUnico> pu = obj.ObtenerPUHR(id);
 

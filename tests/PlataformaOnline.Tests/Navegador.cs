@@ -48,10 +48,10 @@ namespace PlataformaOnline.Tests
             return Post("/Home/Login", "USUARIO", usuario, "PASSWORD", clave);
         }
 
-        public static Navegador Conectado()
+        public static Navegador Conectado(string usuario = "1001", string clave = "clave123")
         {
             var navegador = new Navegador();
-            navegador.Ingresar("1001", "clave123");
+            navegador.Ingresar(usuario, clave);
             return navegador;
         }
     }

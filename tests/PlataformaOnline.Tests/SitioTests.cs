@@ -83,12 +83,18 @@ namespace PlataformaOnline.Tests
             Assert.Contains("/DJ/HR/501", texto);
             Assert.Contains("AV. LOS PINOS 123", texto);
             Assert.Contains("JR. LIMA 456", texto);
+
+            var sinDeclaracion = Navegador.Conectado("1002", "otra456");
+            var vacia = sinDeclaracion.Get("/DJ/Index");
+            Assert.Equal(HttpStatusCode.OK, vacia.StatusCode);
+            Assert.DoesNotContain("/DJ/HR/", sinDeclaracion.Texto(vacia));
         }
 
         [Fact]
         public void HojaResumenSoloDeLaPrimeraDeclaracion()
         {
             var navegador = Navegador.Conectado();
+            var sinDeclaracion = Navegador.Conectado("1002", "otra456");
             foreach (var controlador in new[] { "DJ", "Tramite" })
             {
                 var pdf = navegador.Get("/" + controlador + "/HR/501");
@@ -97,6 +103,7 @@ namespace PlataformaOnline.Tests
                 Assert.StartsWith("%PDF", contenido);
                 Assert.Contains("AV. LOS PINOS 123", contenido);
                 Assert.EndsWith("/DJ", Navegador.Destino(navegador.Get("/" + controlador + "/HR/502")));
+                Assert.EndsWith("/DJ", Navegador.Destino(sinDeclaracion.Get("/" + controlador + "/HR/501")));
             }
         }
 
@@ -121,7 +128,7 @@ namespace PlataformaOnline.Tests
             var navegador = Navegador.Conectado();
             var boton = navegador.Texto(navegador.Get("/Pagos/Index"));
             var sesion = Regex.Match(boton, "data-sessiontoken=\"([^\"]+)\"").Groups[1].Value;
-            var pedido = Regex.Match(boton, "data-purchasenumber=\"(\\d{4})\"").Groups[1].Value;
+            var pedido = Regex.Match(boton, "data-purchasenumber=\"(\\d+)\"").Groups[1].Value;
             Assert.NotEqual("", sesion);
             Assert.NotEqual("", pedido);
 
@@ -144,6 +151,8 @@ namespace PlataformaOnline.Tests
             Assert.Contains("2.25", recibo);
             Assert.Contains("Descuento total: 3.75", recibo);
             Assert.Equal(HttpStatusCode.NotFound, navegador.Get("/Reportes/Recibo?idPago=987654").StatusCode);
+            var otro = Navegador.Conectado("1002", "otra456");
+            Assert.Equal(HttpStatusCode.NotFound, otro.Get("/Reportes/Recibo?idPago=" + enlaces[0].Groups[1].Value).StatusCode);
         }
     }
 }
