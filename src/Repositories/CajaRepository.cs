@@ -51,8 +51,12 @@ namespace PlataformaOnline.Repositories
             DB.AddParameter(cmd, "@FECHA_PROYECCION", _Tasa.FECHA_PROYECCION, SqlDbType.VarChar, "");
             // If the procedure returns no rows, ExecuteScalar yields null and Convert.ToInt32
             // gives 0.
-            int count = Convert.ToInt32(cmd.ExecuteScalar());
-            // Skipped if ExecuteScalar throws, since there is no try/finally around it.
+            int count;
+            using (cmd.Connection)
+            {
+                count = Convert.ToInt32(cmd.ExecuteScalar());
+            }
+            // The using statement has closed the connection even if ExecuteScalar threw.
             DB.CloseConnection();
 
 
@@ -76,7 +80,8 @@ namespace PlataformaOnline.Repositories
 
 
             // An empty result gives an empty list, not null.
-            SqlDataReader dr = cmd.ExecuteReader();
+            using (cmd.Connection)
+            using (SqlDataReader dr = cmd.ExecuteReader())
             if (dr.HasRows)
             {
                 while (dr.Read())
@@ -146,7 +151,11 @@ namespace PlataformaOnline.Repositories
             // to the new year.
             DB.AddParameter(cmd, "@ANOFIS_N_CODIGO", DateTime.Now.Year, SqlDbType.Int, "");
             // A missing result gives 0.
-            int count = Convert.ToInt32(cmd.ExecuteScalar());
+            int count;
+            using (cmd.Connection)
+            {
+                count = Convert.ToInt32(cmd.ExecuteScalar());
+            }
             DB.CloseConnection();
 
 
@@ -163,7 +172,11 @@ namespace PlataformaOnline.Repositories
 
             DB.AddParameter(cmd, "@CONTRI_N_CONSIS", Usuario, SqlDbType.Int, "");
             // A missing result gives 0.
-            int count = Convert.ToInt32(cmd.ExecuteScalar());
+            int count;
+            using (cmd.Connection)
+            {
+                count = Convert.ToInt32(cmd.ExecuteScalar());
+            }
             DB.CloseConnection();
 
 
@@ -181,7 +194,8 @@ namespace PlataformaOnline.Repositories
             SqlCommand cmd = DB.GetCommand(query, CommandType.StoredProcedure, "GESMUN");
             DB.AddParameter(cmd, "@PAGO_N_CODIGO", CodigoPago, SqlDbType.Int, "");
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using (cmd.Connection)
+            using (SqlDataReader dr = cmd.ExecuteReader())
             if (dr.HasRows)
             {
                 while (dr.Read())

@@ -35,8 +35,8 @@ namespace PlataformaOnline.Repositories
             DB.AddParameter(command, "@TRIMUN_N_CODIGO", cod_tri, SqlDbType.VarChar);
 
 
-            SqlDataReader sqlReader = command.ExecuteReader();
-
+            using (command.Connection)
+            using (SqlDataReader sqlReader = command.ExecuteReader())
             if (sqlReader.HasRows)
             {
                 while (sqlReader.Read())
@@ -74,27 +74,27 @@ namespace PlataformaOnline.Repositories
                     cuenta.CUENTA_T_FECPAG = Convert.ToString(sqlReader["CUENTA_T_FECPAG"]);
                     cuenta.CUENTA_T_FECACT = Convert.ToString(sqlReader["CUENTA_T_FECACT"]);
                     cuenta.PERIODO = Convert.ToString(sqlReader["PERIODO"]);
-                    cuenta.CUENTA_D_INSNET = Convert.ToDecimal(sqlReader["CUENTA_D_INSNET"] ?? 0.00);
-                    cuenta.CUENTA_D_EMINET = Convert.ToDecimal(sqlReader["CUENTA_D_EMINET"] ?? 0.00);
+                    cuenta.CUENTA_D_INSNET = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_INSNET")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_INSNET"]);
+                    cuenta.CUENTA_D_EMINET = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_EMINET")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_EMINET"]);
 
-                    cuenta.CUENTA_D_INSOLU = Convert.ToDecimal(sqlReader["CUENTA_D_INSOLU"] ?? 0.00);
-                    cuenta.CUENTA_D_EMISIO = Convert.ToDecimal(sqlReader["CUENTA_D_EMISIO"] ?? 0.00);
-                    cuenta.CUENTA_D_REAJUS = Convert.ToDecimal(sqlReader["CUENTA_D_REAJUS"] ?? 0.00);
-                    cuenta.CUENTA_D_ACUMUL = Convert.ToDecimal(sqlReader["CUENTA_D_ACUMUL"] ?? 0.00);
-                    cuenta.CUENTA_D_INTERE = Convert.ToDecimal(sqlReader["CUENTA_D_INTERE"] ?? 0.00);
-                    cuenta.CUENTA_D_OTROS = Convert.ToDecimal(sqlReader["CUENTA_D_OTROS"] ?? 0.00);
-                    cuenta.CUENTA_D_DESCUE = Convert.ToDecimal(sqlReader["CUENTA_D_DESCUE"] ?? 0.00);
-                    cuenta.CUENTA_D_TOTAL = Convert.ToDecimal(sqlReader["CUENTA_D_TOTAL"] ?? 0.00);
-                    cuenta.CUEDET_D_INSOLU = Convert.ToDecimal(sqlReader["CUEDET_D_INSOLU"] ?? 0.00);
-                    cuenta.CUEDET_D_EMISIO = Convert.ToDecimal(sqlReader["CUEDET_D_EMISIO"] ?? 0.00);
-                    cuenta.CUEDET_D_REAJUS = Convert.ToDecimal(sqlReader["CUEDET_D_REAJUS"] ?? 0.00);
-                    cuenta.CUEDET_D_INTACU = Convert.ToDecimal(sqlReader["CUEDET_D_INTACU"] ?? 0.00);
-                    cuenta.CUEDET_D_INTERE = Convert.ToDecimal(sqlReader["CUEDET_D_INTERE"] ?? 0.00);
-                    cuenta.CUEDET_D_OTROS = Convert.ToDecimal(sqlReader["CUEDET_D_OTROS"] ?? 0.00);
-                    cuenta.CUEDET_D_DESCUE = Convert.ToDecimal(sqlReader["CUEDET_D_DESCUE"] ?? 0.00);
+                    cuenta.CUENTA_D_INSOLU = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_INSOLU")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_INSOLU"]);
+                    cuenta.CUENTA_D_EMISIO = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_EMISIO")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_EMISIO"]);
+                    cuenta.CUENTA_D_REAJUS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_REAJUS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_REAJUS"]);
+                    cuenta.CUENTA_D_ACUMUL = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_ACUMUL")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_ACUMUL"]);
+                    cuenta.CUENTA_D_INTERE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_INTERE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_INTERE"]);
+                    cuenta.CUENTA_D_OTROS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_OTROS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_OTROS"]);
+                    cuenta.CUENTA_D_DESCUE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_DESCUE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_DESCUE"]);
+                    cuenta.CUENTA_D_TOTAL = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_TOTAL")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_TOTAL"]);
+                    cuenta.CUEDET_D_INSOLU = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_INSOLU")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_INSOLU"]);
+                    cuenta.CUEDET_D_EMISIO = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_EMISIO")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_EMISIO"]);
+                    cuenta.CUEDET_D_REAJUS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_REAJUS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_REAJUS"]);
+                    cuenta.CUEDET_D_INTACU = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_INTACU")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_INTACU"]);
+                    cuenta.CUEDET_D_INTERE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_INTERE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_INTERE"]);
+                    cuenta.CUEDET_D_OTROS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_OTROS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_OTROS"]);
+                    cuenta.CUEDET_D_DESCUE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_DESCUE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_DESCUE"]);
                     cuenta.CUEDET_T_FECPAG = Convert.ToString(sqlReader["CUEDET_T_FECPAG"]);
 
-                    cuenta.NUM_OPERAC = Convert.ToInt32(sqlReader["NUM_OPERAC"] ?? 0);
+                    cuenta.NUM_OPERAC = sqlReader.IsDBNull(sqlReader.GetOrdinal("NUM_OPERAC")) ? 0 : Convert.ToInt32(sqlReader["NUM_OPERAC"]);
                     cuenta.CUEEST_N_CODIGO = Convert.ToInt32(sqlReader["CUEEST_N_CODIGO"]);
 
                     cuenta.CUMOES_N_CODIGO = Convert.ToInt32(sqlReader["CUMOES_N_CODIGO"]);
@@ -103,12 +103,12 @@ namespace PlataformaOnline.Repositories
 
                     cuenta.CUESIT_N_CODIGO = Convert.ToInt32(sqlReader["CUESIT_N_CODIGO"]);
                     cuenta.CUESIT_T_DESSIT = Convert.ToString(sqlReader["CUESIT_T_DESSIT"]);
-                    cuenta.AMNIST_D_INSOLU = Convert.ToDecimal(sqlReader["AMNIST_D_INSOLU"] ?? 0.00);
-                    cuenta.AMNIST_D_EMISIO = Convert.ToDecimal(sqlReader["AMNIST_D_EMISIO"] ?? 0.00);
-                    cuenta.AMNIST_D_INTERE = Convert.ToDecimal(sqlReader["AMNIST_D_INTERE"] ?? 0.00);
-                    cuenta.AMNIST_D_REAJUS = Convert.ToDecimal(sqlReader["AMNIST_D_REAJUS"] ?? 0.00);
-                    cuenta.AMNIST_D_ACUMUL = Convert.ToDecimal(sqlReader["AMNIST_D_ACUMUL"] ?? 0.00);
-                    cuenta.AMNIST_D_OTROS = Convert.ToDecimal(sqlReader["AMNIST_D_OTROS"] ?? 0.00);
+                    cuenta.AMNIST_D_INSOLU = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_INSOLU")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_INSOLU"]);
+                    cuenta.AMNIST_D_EMISIO = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_EMISIO")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_EMISIO"]);
+                    cuenta.AMNIST_D_INTERE = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_INTERE")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_INTERE"]);
+                    cuenta.AMNIST_D_REAJUS = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_REAJUS")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_REAJUS"]);
+                    cuenta.AMNIST_D_ACUMUL = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_ACUMUL")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_ACUMUL"]);
+                    cuenta.AMNIST_D_OTROS = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_OTROS")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_OTROS"]);
                     cuenta.AMNIST_D_TOTAL = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_TOTAL")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_TOTAL"]);
 
 
@@ -139,8 +139,8 @@ namespace PlataformaOnline.Repositories
             DB.AddParameter(command, "@TRIMUN_N_CODIGO", cod_tri, SqlDbType.VarChar);
 
 
-            SqlDataReader sqlReader = command.ExecuteReader();
-
+            using (command.Connection)
+            using (SqlDataReader sqlReader = command.ExecuteReader())
             if (sqlReader.HasRows)
             {
                 while (sqlReader.Read())
@@ -168,31 +168,31 @@ namespace PlataformaOnline.Repositories
                     cuenta.TRIMUN_T_ABRGRU = Convert.ToString(sqlReader["TRIMUN_T_ABRGRU"]);
                     cuenta.TRIMUN_T_NOMGRU = Convert.ToString(sqlReader["TRIMUN_T_NOMGRU"]);
 
-                    cuenta.CUENTA_D_INSNET = Convert.ToDecimal(sqlReader["CUENTA_D_INSNET"] ?? 0.00);
-                    cuenta.CUENTA_D_EMINET = Convert.ToDecimal(sqlReader["CUENTA_D_EMINET"] ?? 0.00);
+                    cuenta.CUENTA_D_INSNET = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_INSNET")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_INSNET"]);
+                    cuenta.CUENTA_D_EMINET = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_EMINET")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_EMINET"]);
 
-                    cuenta.CUENTA_D_INSOLU = Convert.ToDecimal(sqlReader["CUENTA_D_INSOLU"] ?? 0.00);
-                    cuenta.CUENTA_D_EMISIO = Convert.ToDecimal(sqlReader["CUENTA_D_EMISIO"] ?? 0.00);
-                    cuenta.CUENTA_D_REAJUS = Convert.ToDecimal(sqlReader["CUENTA_D_REAJUS"] ?? 0.00);
-                    cuenta.CUENTA_D_ACUMUL = Convert.ToDecimal(sqlReader["CUENTA_D_ACUMUL"] ?? 0.00);
-                    cuenta.CUENTA_D_INTERE = Convert.ToDecimal(sqlReader["CUENTA_D_INTERE"] ?? 0.00);
-                    cuenta.CUENTA_D_OTROS = Convert.ToDecimal(sqlReader["CUENTA_D_OTROS"] ?? 0.00);
-                    cuenta.CUENTA_D_DESCUE = Convert.ToDecimal(sqlReader["CUENTA_D_DESCUE"] ?? 0.00);
-                    cuenta.CUENTA_D_TOTAL = Convert.ToDecimal(sqlReader["CUENTA_D_TOTAL"] ?? 0.00);
-                    cuenta.CUEDET_D_INSOLU = Convert.ToDecimal(sqlReader["CUEDET_D_INSOLU"] ?? 0.00);
-                    cuenta.CUEDET_D_EMISIO = Convert.ToDecimal(sqlReader["CUEDET_D_EMISIO"] ?? 0.00);
-                    cuenta.CUEDET_D_REAJUS = Convert.ToDecimal(sqlReader["CUEDET_D_REAJUS"] ?? 0.00);
-                    cuenta.CUEDET_D_INTACU = Convert.ToDecimal(sqlReader["CUEDET_D_INTACU"] ?? 0.00);
-                    cuenta.CUEDET_D_INTERE = Convert.ToDecimal(sqlReader["CUEDET_D_INTERE"] ?? 0.00);
-                    cuenta.CUEDET_D_OTROS = Convert.ToDecimal(sqlReader["CUEDET_D_OTROS"] ?? 0.00);
-                    cuenta.CUEDET_D_DESCUE = Convert.ToDecimal(sqlReader["CUEDET_D_DESCUE"] ?? 0.00);
+                    cuenta.CUENTA_D_INSOLU = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_INSOLU")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_INSOLU"]);
+                    cuenta.CUENTA_D_EMISIO = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_EMISIO")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_EMISIO"]);
+                    cuenta.CUENTA_D_REAJUS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_REAJUS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_REAJUS"]);
+                    cuenta.CUENTA_D_ACUMUL = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_ACUMUL")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_ACUMUL"]);
+                    cuenta.CUENTA_D_INTERE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_INTERE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_INTERE"]);
+                    cuenta.CUENTA_D_OTROS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_OTROS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_OTROS"]);
+                    cuenta.CUENTA_D_DESCUE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_DESCUE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_DESCUE"]);
+                    cuenta.CUENTA_D_TOTAL = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUENTA_D_TOTAL")) ? 0.00m : Convert.ToDecimal(sqlReader["CUENTA_D_TOTAL"]);
+                    cuenta.CUEDET_D_INSOLU = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_INSOLU")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_INSOLU"]);
+                    cuenta.CUEDET_D_EMISIO = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_EMISIO")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_EMISIO"]);
+                    cuenta.CUEDET_D_REAJUS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_REAJUS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_REAJUS"]);
+                    cuenta.CUEDET_D_INTACU = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_INTACU")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_INTACU"]);
+                    cuenta.CUEDET_D_INTERE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_INTERE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_INTERE"]);
+                    cuenta.CUEDET_D_OTROS = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_OTROS")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_OTROS"]);
+                    cuenta.CUEDET_D_DESCUE = sqlReader.IsDBNull(sqlReader.GetOrdinal("CUEDET_D_DESCUE")) ? 0.00m : Convert.ToDecimal(sqlReader["CUEDET_D_DESCUE"]);
 
-                    cuenta.AMNIST_D_INSOLU = Convert.ToDecimal(sqlReader["AMNIST_D_INSOLU"] ?? 0.00);
-                    cuenta.AMNIST_D_EMISIO = Convert.ToDecimal(sqlReader["AMNIST_D_EMISIO"] ?? 0.00);
-                    cuenta.AMNIST_D_INTERE = Convert.ToDecimal(sqlReader["AMNIST_D_INTERE"] ?? 0.00);
-                    cuenta.AMNIST_D_REAJUS = Convert.ToDecimal(sqlReader["AMNIST_D_REAJUS"] ?? 0.00);
-                    cuenta.AMNIST_D_ACUMUL = Convert.ToDecimal(sqlReader["AMNIST_D_ACUMUL"] ?? 0.00);
-                    cuenta.AMNIST_D_OTROS = Convert.ToDecimal(sqlReader["AMNIST_D_OTROS"] ?? 0.00);
+                    cuenta.AMNIST_D_INSOLU = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_INSOLU")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_INSOLU"]);
+                    cuenta.AMNIST_D_EMISIO = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_EMISIO")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_EMISIO"]);
+                    cuenta.AMNIST_D_INTERE = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_INTERE")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_INTERE"]);
+                    cuenta.AMNIST_D_REAJUS = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_REAJUS")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_REAJUS"]);
+                    cuenta.AMNIST_D_ACUMUL = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_ACUMUL")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_ACUMUL"]);
+                    cuenta.AMNIST_D_OTROS = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_OTROS")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_OTROS"]);
                     cuenta.AMNIST_D_TOTAL = sqlReader.IsDBNull(sqlReader.GetOrdinal("AMNIST_D_TOTAL")) ? 0.00m : Convert.ToDecimal(sqlReader["AMNIST_D_TOTAL"]);
 
 
@@ -230,8 +230,8 @@ namespace PlataformaOnline.Repositories
             DB.AddParameter(command, "@PAGOACUENTABENE", '0', SqlDbType.Char);
             DB.AddParameter(command, "@PAGOSEMESTRAL", PagoSemestral, SqlDbType.Char);
 
-            SqlDataReader sqlReader = command.ExecuteReader();
-
+            using (command.Connection)
+            using (SqlDataReader sqlReader = command.ExecuteReader())
             if (sqlReader.HasRows)
             {
                 while (sqlReader.Read())

@@ -29,6 +29,7 @@ namespace PlataformaOnline.Repositories
                 {
                     conn.Dispose();
                 }
+                throw;
             }
 
             return conn;

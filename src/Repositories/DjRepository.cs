@@ -17,7 +17,7 @@ namespace PlataformaOnline.Repositories
     {
         /// <summary>
         /// One DatabaseRepository per repository instance; every method closes its connection
-        /// through this shared object before returning.
+        /// before returning.
         /// </summary>
         protected DatabaseRepository DB = new DatabaseRepository();
         /// <summary>
@@ -31,16 +31,18 @@ namespace PlataformaOnline.Repositories
             SqlCommand _cmd = DB.GetCommand(SQL, CommandType.StoredProcedure, "GESMUN");
             DB.AddParameter(_cmd, "@icod_per", cod_per, SqlDbType.Int, "");
             // The reader stays open while rows are mapped, so the connection cannot be reused for
-            // another command until CloseConnection runs.
-            SqlDataReader _dr = _cmd.ExecuteReader();
-            // HasRows only skips the loop; the connection is still closed below, so an empty
-            // result returns an empty list.
+            // another command until the reader is closed.
+            // HasRows only skips the loop; the connection is still closed, so an empty result
+            // returns an empty list.
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())
                 {
                     // Convert.ToInt32 and Convert.ToDecimal throw on a DBNull column, so a null in
-                    // any numeric column aborts the whole read and the connection is not closed.
+                    // any numeric column aborts the whole read; the using statements still close the
+                    // reader and the connection.
                     HojaResu _PU = new HojaResu
                     {
                         HORE_P_inCODHOJ = Convert.ToInt32(_dr["HORE_P_inCODHOJ"]),
@@ -56,8 +58,8 @@ namespace PlataformaOnline.Repositories
                     _hojaresu.Add(_PU);
                 }
             }
-            // Skipped if a conversion throws above, because there is no try/finally around the
-            // read.
+            // Skipped if a conversion throws above; the using statements have closed the
+            // connection either way.
             DB.CloseConnection();
             return _hojaresu;
         }
@@ -74,7 +76,8 @@ namespace PlataformaOnline.Repositories
             DB.AddParameter(_cmd, "@iHORE_P_inCODHOJ", cod_hojaresu, SqlDbType.Int, "");
             // Every column named below must exist in the result, or the indexer throws
             // IndexOutOfRangeException for that name.
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())
@@ -184,7 +187,8 @@ namespace PlataformaOnline.Repositories
                     _predioimp.Add(_PU);
                 }
             }
-            // Not reached if any conversion above throws, leaving the reader and connection open.
+            // Not reached if any conversion above throws; the using statements have closed the
+            // reader and connection either way.
             DB.CloseConnection();
             return _predioimp;
         }

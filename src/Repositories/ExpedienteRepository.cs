@@ -30,7 +30,8 @@ namespace PlataformaOnline.Repositories
             DB.AddParameter(_cmd, "@TipoDoc", TipoDoc, SqlDbType.VarChar, "");
             DB.AddParameter(_cmd, "@TABLA", 1, SqlDbType.Int, "");
 
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())
@@ -62,7 +63,8 @@ namespace PlataformaOnline.Repositories
                     _expediente.Add(_exp);
                 }
             }
-            // Runs only when every row maps without throwing.
+            // Runs only when every row maps without throwing; the using statements close the
+            // connection either way.
             DB.CloseConnection();
             return _expediente;
         }

@@ -24,7 +24,7 @@ namespace PlataformaOnline.Repositories
 
             DB.AddParameter(_cmd, "@USUARIO", _username, SqlDbType.VarChar, "");
             DB.AddParameter(_cmd, "@CLAVE", _password, SqlDbType.VarChar, "");
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            SqlDataReader _dr = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
             return _dr;
         }
 

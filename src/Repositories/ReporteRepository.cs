@@ -21,7 +21,8 @@ namespace PlataformaOnline.Repositories
             SqlCommand _cmd = DB.GetCommand(SQL, CommandType.StoredProcedure, "GESMUN");
             DB.AddParameter(_cmd, "@CONTRI_N_CONSIS", CodigoContribuyente, SqlDbType.Int, "");
 
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())

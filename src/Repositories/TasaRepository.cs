@@ -29,7 +29,8 @@ namespace PlataformaOnline.Repositories
             // procedure.
             DB.AddParameter(_cmd, "@TASA_T_DESTAS", _e.TASA_T_DESTAS, SqlDbType.VarChar, "");
 
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())

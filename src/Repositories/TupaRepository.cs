@@ -23,7 +23,8 @@ namespace PlataformaOnline.Repositories
             SqlCommand _cmd = DB.GetCommand(SQL, CommandType.StoredProcedure, "GESWEB");
             DB.AddParameter(_cmd, "@TUPA", Tupa, SqlDbType.VarChar, "");
             DB.AddParameter(_cmd, "@AREA", AreaOficina, SqlDbType.VarChar, "");
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())
@@ -52,7 +53,8 @@ namespace PlataformaOnline.Repositories
             string SQL = "PROC_WEB_CONSULTA_TUPA_DETALLE";
             SqlCommand _cmd = DB.GetCommand(SQL, CommandType.StoredProcedure, "GESWEB");
             DB.AddParameter(_cmd, "@CODIGO", Codigo, SqlDbType.VarChar, "");
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())
@@ -85,7 +87,8 @@ namespace PlataformaOnline.Repositories
             List<TupaOficina> _tupa = new List<TupaOficina>();
             string SQL = "PROC_WEB_CONSULTA_AREA";
             SqlCommand _cmd = DB.GetCommand(SQL, CommandType.StoredProcedure, "GESWEB");
-            SqlDataReader _dr = _cmd.ExecuteReader();
+            using (_cmd.Connection)
+            using (SqlDataReader _dr = _cmd.ExecuteReader())
             if (_dr.HasRows)
             {
                 while (_dr.Read())

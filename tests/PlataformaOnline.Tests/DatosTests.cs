@@ -3,6 +3,7 @@ using PlataformaOnline.Models;
 using PlataformaOnline.Repositories;
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -114,6 +115,12 @@ namespace PlataformaOnline.Tests
             Assert.Equal(2, new TupaRepository().ConsultarTupa("", "").Count);
             Assert.Equal(new[] { 1, 2 }, new TupaRepository().ConsultarTupaDetalle(101).Select(t => t.CODIGO_REQUISITO));
             Assert.Equal(2, new TupaRepository().Oficinas().Count);
+        }
+
+        [Fact]
+        public void SinServidorLaConexionDaSuError()
+        {
+            Assert.Throws<SqlException>(() => new DatabaseRepository().GetConnection("SINSERVIDOR"));
         }
 
         [Fact]
