@@ -46,10 +46,10 @@ namespace PlataformaOnline.Controllers
                 List<PredioUnico> pu = obj.ObtenerPUHR(id);
 
                 Byte[] bytes;
-                string FileName;
-                _global.GenerarPdf("DSetHr", pu, Server.MapPath("~/Reports/rptHR.rdlc"), out bytes, out FileName);
+                string mimeType;
+                _global.GenerarPdf("DSetHr", pu, Server.MapPath("~/Reports/rptHR.rdlc"), out bytes, out mimeType);
 
-                return File(bytes, FileName);
+                return File(bytes, mimeType);
             }
             else
             {

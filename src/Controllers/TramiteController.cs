@@ -26,15 +26,15 @@ namespace PlataformaOnline.Controllers
 
             // A blank field counts as missing, the same as an absent one, so each falls back to a
             // default below.
-            var tipodoc = Request.Form["tipodoc"] == null || Request.Form["tipodoc"] == "";
+            var tipodocVacio = Request.Form["tipodoc"] == null || Request.Form["tipodoc"] == "";
 
-            var anio = Request.Form["anio"] == null || Request.Form["anio"] == "";
+            var anioVacio = Request.Form["anio"] == null || Request.Form["anio"] == "";
 
-            var expediente = Request.Form["expediente"] == null || Request.Form["expediente"] == "";
+            var expedienteVacio = Request.Form["expediente"] == null || Request.Form["expediente"] == "";
 
             // The defaults are an empty case number, the current year and document type 1. A
             // non-numeric tipodoc makes int.Parse throw.
-            List<Expediente> expedienteList = obj.ConsultarExpediente(expediente == false ? Request.Form["expediente"] : "", anio == false ? Request.Form["anio"] : DateTime.Now.Year.ToString(), int.Parse(tipodoc == false ? Request.Form["tipodoc"] : "1"));
+            List<Expediente> expedienteList = obj.ConsultarExpediente(!expedienteVacio ? Request.Form["expediente"] : "", !anioVacio ? Request.Form["anio"] : DateTime.Now.Year.ToString(), int.Parse(!tipodocVacio ? Request.Form["tipodoc"] : "1"));
 
             // The full list is passed to the view, but the detail fields below come only from the
             // first match.
@@ -80,10 +80,10 @@ namespace PlataformaOnline.Controllers
                 List<PredioUnico> pu = obj.ObtenerPUHR(id);
 
                 Byte[] bytes;
-                string FileName;
-                _global.GenerarPdf("DSetHr", pu, Server.MapPath("~/Reports/rptHR.rdlc"), out bytes, out FileName);
+                string mimeType;
+                _global.GenerarPdf("DSetHr", pu, Server.MapPath("~/Reports/rptHR.rdlc"), out bytes, out mimeType);
 
-                return File(bytes, FileName);
+                return File(bytes, mimeType);
             }
             else
             {

@@ -18,7 +18,7 @@ namespace PlataformaOnline.Repositories
         /// Records one payment through a stored procedure and returns the first column of the first
         /// row it selects, converted to int.
         /// </summary>
-        public int Pagar(Entidad.PagoCaja _Tasa, DataTable _c)
+        public int Pagar(Entidad.PagoCaja _pago, DataTable _detalle)
         {
             string query = "PROC_TRAN_REALIZAR_PAGO_WEB";
 
@@ -28,27 +28,27 @@ namespace PlataformaOnline.Repositories
             // Clears anything left on the command before this call's parameters are added.
             cmd.Parameters.Clear();
 
-            DB.AddParameter(cmd, "@ACCION", _Tasa.ACCION, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@CONTRI_N_CONSIS", _Tasa.CONTRI_N_CONSIS, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@CAJUSU_N_CODIGO", _Tasa.CAJUSU_N_CODIGO, SqlDbType.Int, ""); 
-            DB.AddParameter(cmd, "@CAAPCI_N_CODIGO", _Tasa.CAAPCI_N_CODIGO, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@PAGTIP_N_CODIGO", _Tasa.PAGTIP_N_CODIGO, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@ENTBAN_N_CODIGO", _Tasa.ENTBAN_N_CODIGO, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@PAGTAR_N_CODIGO", _Tasa.PAGTAR_N_CODIGO, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@PAGO_T_ESTADO", _Tasa.PAGO_T_ESTADO, SqlDbType.VarChar, "");
-            DB.AddParameter(cmd, "@PAGO_T_NUMDOC", _Tasa.PAGO_T_NUMDOC, SqlDbType.VarChar, "");
-            DB.AddParameter(cmd, "@PAGO_D_MONTOT", _Tasa.PAGO_D_MONTOT, SqlDbType.Decimal, "");
+            DB.AddParameter(cmd, "@ACCION", _pago.ACCION, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@CONTRI_N_CONSIS", _pago.CONTRI_N_CONSIS, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@CAJUSU_N_CODIGO", _pago.CAJUSU_N_CODIGO, SqlDbType.Int, ""); 
+            DB.AddParameter(cmd, "@CAAPCI_N_CODIGO", _pago.CAAPCI_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@PAGTIP_N_CODIGO", _pago.PAGTIP_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@ENTBAN_N_CODIGO", _pago.ENTBAN_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@PAGTAR_N_CODIGO", _pago.PAGTAR_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@PAGO_T_ESTADO", _pago.PAGO_T_ESTADO, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@PAGO_T_NUMDOC", _pago.PAGO_T_NUMDOC, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@PAGO_D_MONTOT", _pago.PAGO_D_MONTOT, SqlDbType.Decimal, "");
 
-            DB.AddParameter(cmd, "@EMPAGE_N_CODIGO", _Tasa.EMPAGE_N_CODIGO, SqlDbType.Int, "");
-            DB.AddParameter(cmd, "@PAGO_T_HOSTNA", _Tasa.PAGO_T_HOSTNA, SqlDbType.VarChar, "");
-            DB.AddParameter(cmd, "@PAGO_T_IPHOST", _Tasa.PAGO_T_IPHOST, SqlDbType.VarChar, "");
-            DB.AddParameter(cmd, "@PAGO_T_MACHOS", _Tasa.PAGO_T_MACHOS, SqlDbType.VarChar, "");
-            DB.AddParameter(cmd, "@PAGO_T_OBSERV", _Tasa.PAGO_T_OBSERV, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@EMPAGE_N_CODIGO", _pago.EMPAGE_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(cmd, "@PAGO_T_HOSTNA", _pago.PAGO_T_HOSTNA, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@PAGO_T_IPHOST", _pago.PAGO_T_IPHOST, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@PAGO_T_MACHOS", _pago.PAGO_T_MACHOS, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@PAGO_T_OBSERV", _pago.PAGO_T_OBSERV, SqlDbType.VarChar, "");
 
             // The DataTable goes over as a table-valued parameter, so its columns must match the
             // table type the procedure declares, in order and type.
-            DB.AddParameter(cmd, "@CUENTA_DETALLE", _c, SqlDbType.Structured, "");
-            DB.AddParameter(cmd, "@FECHA_PROYECCION", _Tasa.FECHA_PROYECCION, SqlDbType.VarChar, "");
+            DB.AddParameter(cmd, "@CUENTA_DETALLE", _detalle, SqlDbType.Structured, "");
+            DB.AddParameter(cmd, "@FECHA_PROYECCION", _pago.FECHA_PROYECCION, SqlDbType.VarChar, "");
             // If the procedure returns no rows, ExecuteScalar yields null and Convert.ToInt32
             // gives 0.
             int count;
@@ -110,29 +110,25 @@ namespace PlataformaOnline.Repositories
         public DataTable ValidacionContribuyenteCoactivo(int cod_per)
         {
             string strConexion = System.Configuration.ConfigurationManager.ConnectionStrings["GESMUN"].ConnectionString;
-            SqlConnection connectionString = new SqlConnection(strConexion);
+            SqlConnection conexion = new SqlConnection(strConexion);
             
-            cmd.Connection = connectionString;
+            cmd.Connection = conexion;
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.CommandText = "PROC_VALIDAR_CONTRIBUYENTE_COACTIVO";
             // The parameter is added to the shared command on every call, so a second call on the
             // same instance fails with a duplicate parameter name.
-            cmd.Parameters.Add(new System.Data.SqlClient.SqlParameter("@CONTRI_N_CONSIS", System.Data.SqlDbType.Int));
+            cmd.Parameters.Add(new SqlParameter("@CONTRI_N_CONSIS", SqlDbType.Int));
             cmd.Parameters["@CONTRI_N_CONSIS"].Value = cod_per;
 
-            DataSet dsTasaCab = new DataSet();
-            SqlDataAdapter sdaTasaCab = null;
+            DataSet ds = new DataSet();
 
             // Fill opens the connection itself and closes it again when it is done.
-            sdaTasaCab = new System.Data.SqlClient.SqlDataAdapter(cmd);
-            sdaTasaCab.Fill(dsTasaCab);
-
-            DataTable dtSolicitudCabecera = new DataTable();
+            SqlDataAdapter da = new SqlDataAdapter(cmd);
+            da.Fill(ds);
 
             // Only the first result set is returned; an exception is thrown if the procedure
             // returns none.
-            dtSolicitudCabecera = dsTasaCab.Tables[0];
-            return dtSolicitudCabecera;
+            return ds.Tables[0];
         }
 
         /// <summary>

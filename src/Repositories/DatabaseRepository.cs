@@ -46,7 +46,7 @@ namespace PlataformaOnline.Repositories
 
         public void EndConnection()
         {
-            if ((conn != null && conn.State == System.Data.ConnectionState.Open))
+            if (conn != null && conn.State == ConnectionState.Open)
             {
                 conn.Dispose();
             }
@@ -80,14 +80,13 @@ namespace PlataformaOnline.Repositories
 
         public String Encripta(string strSource)
         {
-            Byte[] ByteSourceText = null;
             UnicodeEncoding UEncode = new UnicodeEncoding();
             Byte[] value = UEncode.GetBytes(strSource);
 
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            ByteSourceText = md5.ComputeHash(value);
+            Byte[] hash = md5.ComputeHash(value);
 
-            return Convert.ToBase64String(ByteSourceText);
+            return Convert.ToBase64String(hash);
         }
 
     }

@@ -43,7 +43,7 @@ namespace PlataformaOnline.Repositories
                     // Convert.ToInt32 and Convert.ToDecimal throw on a DBNull column, so a null in
                     // any numeric column aborts the whole read; the using statements still close the
                     // reader and the connection.
-                    HojaResu _PU = new HojaResu
+                    HojaResu _HR = new HojaResu
                     {
                         HORE_P_inCODHOJ = Convert.ToInt32(_dr["HORE_P_inCODHOJ"]),
                         ANIO_P_chCODANO = Convert.ToString(_dr["ANIO_P_chCODANO"]),
@@ -55,7 +55,7 @@ namespace PlataformaOnline.Repositories
                         HORE_deIMPANU = Convert.ToDecimal(_dr["HORE_deIMPANU"]),
                         HORE_deIMPTRI = Convert.ToDecimal(_dr["HORE_deIMPTRI"])
                     };
-                    _hojaresu.Add(_PU);
+                    _hojaresu.Add(_HR);
                 }
             }
             // Skipped if a conversion throws above; the using statements have closed the
