@@ -66,7 +66,7 @@ namespace PlataformaOnline.Controllers
                             LoginRepository objOper = new LoginRepository();
                             // The password is upper-cased before the lookup, so sign-in ignores
                             // the case of the password as typed.
-                            using (SqlDataReader reader = objOper.IsValid(Login.USUARIO.ToString(), Login.PASSWORD.ToUpper()))
+                            using (SqlDataReader reader = objOper.IsValid(Login.USUARIO, Login.PASSWORD.ToUpper()))
                             {
                                 if (reader.HasRows)
                                 {
@@ -99,7 +99,7 @@ namespace PlataformaOnline.Controllers
                     if (ModelState.IsValid)
                     {
                         LoginRepository objOper = new LoginRepository();
-                        using (SqlDataReader reader = objOper.IsValid(Login.USUARIO.ToString(), Login.PASSWORD.ToUpper()))
+                        using (SqlDataReader reader = objOper.IsValid(Login.USUARIO, Login.PASSWORD.ToUpper()))
                         {
                             if (reader.HasRows)
                             {

@@ -46,25 +46,22 @@ namespace PlataformaOnline.Controllers
             // Basic authentication value: base64 of "user:password" as ASCII bytes; non-ASCII
             // characters in either part become '?'.
             credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(configuracionVisa.user + ":" + configuracionVisa.password));
-            amountPay = Convert.ToDouble(99.45);
+            amountPay = 99.45;
             // These ServicePointManager settings are process-wide and affect every later outbound
             // connection in the application, not only gateway calls.
             ServicePointManager.Expect100Continue = true;
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             ServicePointManager.DefaultConnectionLimit = 9999;
 
-            var response = new HttpResponseMessage();
-
             url = "https://" + configuracionVisa.endpointurl + "/api.security/v1/security";
             preClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", credentials);
 
-            response = preClient.GetAsync(url).Result;
+            var response = preClient.GetAsync(url).Result;
 
             var responseMessage = response.Content.ReadAsStringAsync().Result;
             var tokensession = responseMessage;
             try
             {
-                tokensession = responseMessage;
                 // The raw body of the security call is stored as-is and later sent verbatim as the
                 // Authorization header, both here and in Respuesta; it is not parsed or trimmed.
                 Session["sesionPay"] = tokensession;
@@ -107,8 +104,7 @@ namespace PlataformaOnline.Controllers
                 responseMessage = response.Content.ReadAsStringAsync().Result;
                 try
                 {
-                    var Message = responseMessage;
-                    var model = JsonConvert.DeserializeObject<SesionTokenResponse>(Message);
+                    var model = JsonConvert.DeserializeObject<SesionTokenResponse>(responseMessage);
 
                     // If the body does not deserialize to a SesionTokenResponse, model may be null
                     // and this line throws a NullReferenceException, which the WebException
@@ -156,12 +152,12 @@ namespace PlataformaOnline.Controllers
                 }
                 catch (WebException ex)
                 {
-                    var Message = ex.Message.ToString();
+                    var Message = ex.Message;
                 }
             }
             catch (WebException ex)
             {
-                var Message = ex.Message.ToString();
+                var Message = ex.Message;
             }
         }   
         
@@ -202,7 +198,7 @@ namespace PlataformaOnline.Controllers
                 jsonReq.captureType = "manual";
                 // Only the exact string "true" yields true; any other value, including "True" or
                 // null, gives false.
-                jsonReq.countable = operacion == "true" ? true : false;
+                jsonReq.countable = operacion == "true";
                 jsonReq.order = obj;
 
                 //Serializar objeto

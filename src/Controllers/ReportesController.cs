@@ -29,14 +29,14 @@ namespace PlataformaOnline.Controllers
 
                 var _reporteRepository = new ReporteRepository();
 
-                int flag = int.Parse(Session["Usuario"].ToString());
+                int codigoContribuyente = int.Parse(Session["Usuario"].ToString());
 
 
-                ViewBag.ReporteRecibos = _reporteRepository.ListarReciboCaja(flag).Where(w => w.USUARI_T_CODUSU == "CAJAONLINE");
+                ViewBag.ReporteRecibos = _reporteRepository.ListarReciboCaja(codigoContribuyente).Where(w => w.USUARI_T_CODUSU == "CAJAONLINE");
 
                 return View();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return HttpNotFound();
             }
@@ -46,29 +46,29 @@ namespace PlataformaOnline.Controllers
         {
             try
             {
-                int flag = int.Parse(Session["Usuario"].ToString());
+                int codigoContribuyente = int.Parse(Session["Usuario"].ToString());
 
                 var _cajaRepository = new CajaRepository();
 
                 var detalle = _cajaRepository.ReporteCaja(idPago);
-                if (detalle.Any(s => s.CONTRI_N_CONSIS != flag))
+                if (detalle.Any(s => s.CONTRI_N_CONSIS != codigoContribuyente))
                 {
                     return HttpNotFound();
                 }
 
-                ViewBag.CodigoContribuyente = flag;
+                ViewBag.CodigoContribuyente = codigoContribuyente;
                 ViewBag.DatosDetalle = detalle;
                 ViewBag.Descuento = detalle.Sum(s => s.CUEDET_D_DESCUE);
                 ViewBag.NumMovimiento = detalle.FirstOrDefault().PAGO_T_NUMCOM;
                 ViewBag.Tarjeta = detalle.FirstOrDefault().PAGO_T_NUMDOC;
                 ViewBag.NumOperacion = detalle.FirstOrDefault().PAGO_N_NUMOPE.ToString();
-                ViewBag.Contribuyente = detalle.FirstOrDefault().CONTRI_T_NOMCOM.ToString();
-                ViewBag.Fecha = detalle.FirstOrDefault().PAGO_T_FECPAG.ToString();
+                ViewBag.Contribuyente = detalle.FirstOrDefault().CONTRI_T_NOMCOM;
+                ViewBag.Fecha = detalle.FirstOrDefault().PAGO_T_FECPAG;
                 ViewBag.CodigoPago = idPago;
 
                 return View();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return HttpNotFound();
             }

@@ -302,14 +302,10 @@ namespace PlataformaOnline.Repositories
 
             DataSet ds = new DataSet();
 
-            SqlDataAdapter da = null;
-
-            da = new SqlDataAdapter(cmd);
+            SqlDataAdapter da = new SqlDataAdapter(cmd);
             da.Fill(ds);
 
-            DataTable dt = new DataTable();
-            dt = ds.Tables[0];
-            return dt;
+            return ds.Tables[0];
         }
     }
 }

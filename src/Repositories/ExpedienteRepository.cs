@@ -46,19 +46,19 @@ namespace PlataformaOnline.Repositories
                         TIPO_DOCUMENTO = Convert.ToString(_dr["tipo_documento"]),
                         ID_NRO_DOCUMENTO = Convert.ToString(_dr["ID_NRO_DOCUMENTO"]),
                         REMITENTE = Convert.ToString(_dr["REMITENTE"]),
-                        FEC_RECEPCION = Convert.ToDateTime(_dr["FEC_RECEPCION"] as DateTime? ?? default(DateTime)),
+                        FEC_RECEPCION = _dr["FEC_RECEPCION"] as DateTime? ?? default(DateTime),
                         ASUNTO = Convert.ToString(_dr["ASUNTO"]),
                         EXPEDIENTE = Convert.ToString(_dr["EXPEDIENTE"]),
-                        ID_DESDE = Convert.ToInt32(_dr["ID_DESDE"] as int? ?? default(int)),
+                        ID_DESDE = _dr["ID_DESDE"] as int? ?? default(int),
                         DESDE = Convert.ToString(_dr["DESDE"]),
                         ID_HACIA = Convert.ToString(_dr["ID_HACIA"]),
                         HACIA = Convert.ToString(_dr["HACIA"]),
                         TIPO = Convert.ToString(_dr["TIPO"]),
                         ID_ESTADO = Convert.ToString(_dr["ID_ESTADO"]),
                         ESTADO = Convert.ToString(_dr["ESTADO"]),
-                        FEC_DERIVACION = Convert.ToDateTime(_dr["FEC_DERIVACION"] as DateTime? ?? default(DateTime)),
-                        FEC_RECIBIDO = Convert.ToDateTime(_dr["FEC_RECIBIDO"] as DateTime? ?? default(DateTime)),
-                        AVANCES = Convert.ToInt32(_dr["AVANCES"] as int? ?? default(int))
+                        FEC_DERIVACION = _dr["FEC_DERIVACION"] as DateTime? ?? default(DateTime),
+                        FEC_RECIBIDO = _dr["FEC_RECIBIDO"] as DateTime? ?? default(DateTime),
+                        AVANCES = _dr["AVANCES"] as int? ?? default(int)
                     };
                     _expediente.Add(_exp);
                 }

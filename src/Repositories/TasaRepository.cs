@@ -15,7 +15,7 @@ namespace PlataformaOnline.Repositories
     public class TasaRepository
     {
         protected DatabaseRepository DB = new DatabaseRepository();
-        public List<Tasa> Listar(Tasa _e)
+        public List<Tasa> Listar(Tasa _tasa)
         {
             var _lstTasa = new List<Tasa>();
             string SQL = "PROC_TG_TASA_LISTAR";
@@ -23,11 +23,11 @@ namespace PlataformaOnline.Repositories
             // Clears any parameters before binding, so the command carries exactly the three
             // filters below.
             _cmd.Parameters.Clear();
-            DB.AddParameter(_cmd, "@ANOFIS_N_CODIGO", _e.ANOFIS_N_CODIGO, SqlDbType.Int, "");
-            DB.AddParameter(_cmd, "@TASA_N_CODIGO", _e.TASA_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(_cmd, "@ANOFIS_N_CODIGO", _tasa.ANOFIS_N_CODIGO, SqlDbType.Int, "");
+            DB.AddParameter(_cmd, "@TASA_N_CODIGO", _tasa.TASA_N_CODIGO, SqlDbType.Int, "");
             // A null description is passed on as given; how it filters is decided inside the
             // procedure.
-            DB.AddParameter(_cmd, "@TASA_T_DESTAS", _e.TASA_T_DESTAS, SqlDbType.VarChar, "");
+            DB.AddParameter(_cmd, "@TASA_T_DESTAS", _tasa.TASA_T_DESTAS, SqlDbType.VarChar, "");
 
             using (_cmd.Connection)
             using (SqlDataReader _dr = _cmd.ExecuteReader())
@@ -39,13 +39,13 @@ namespace PlataformaOnline.Repositories
                     // another numeric type such as smallint becomes 0 instead of throwing.
                     Tasa _tas = new Tasa
                     {
-                        TASA_N_CODIGO = Convert.ToInt32(_dr["TASA_N_CODIGO"] as int? ?? default(int)),
-                        ANOFIS_N_CODIGO = Convert.ToInt32(_dr["ANOFIS_N_CODIGO"] as int? ?? default(int)),
-                        PROCES_N_CODIGO = Convert.ToInt32(_dr["PROCES_N_CODIGO"] as int? ?? default(int)),
-                        CLAPRE_N_CODIGO = Convert.ToInt32(_dr["CLAPRE_N_CODIGO"] as int? ?? default(int)),
+                        TASA_N_CODIGO = _dr["TASA_N_CODIGO"] as int? ?? default(int),
+                        ANOFIS_N_CODIGO = _dr["ANOFIS_N_CODIGO"] as int? ?? default(int),
+                        PROCES_N_CODIGO = _dr["PROCES_N_CODIGO"] as int? ?? default(int),
+                        CLAPRE_N_CODIGO = _dr["CLAPRE_N_CODIGO"] as int? ?? default(int),
                         TASA_T_DESTAS = Convert.ToString(_dr["TASA_T_DESTAS"]),
                         TASA_D_VALTAS = Convert.ToDecimal(_dr["TASA_D_VALTAS"]),
-                        TASA_F_ACTIVO = Convert.ToInt32(_dr["TASA_F_ACTIVO"] as int? ?? default(int)),
+                        TASA_F_ACTIVO = _dr["TASA_F_ACTIVO"] as int? ?? default(int),
                     };
                     _lstTasa.Add(_tas);
                 }
